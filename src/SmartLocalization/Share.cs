@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace SmartLocalization {
+	public class Share : MonoBehaviour {
+	}
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows the bundle version from TrackedBundleVersion.
+/// </summary>
+public class VersionText : MonoBehaviour {
+	void Start () {
+		TrackedBundleVersionInfo bundleVersion = new TrackedBundleVersion().current;
+		GetComponent<UnityEngine.UI.Text>().text = string.Empty + bundleVersion.version;
+	}
+}
