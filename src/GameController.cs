@@ -305,8 +305,8 @@ public class GameController : MonoBehaviour
 		// 	Achievements
 		if (DistanceTraveled >= diamondLimit)
 		{
-			// Example: 6500 feet gives multip 1, 4500 gives 0.
-			int multip = (int)((DistanceTraveled - diamondLimit - diamondLimitAddition) / 1000);
+			// Example: 6500 feet gives multip 3, 4500 gives 1, as the score screen shows.
+			int multip = (int)((DistanceTraveled - diamondLimit + diamondLimitAddition) / 1000);
 			if (PlayerPrefs.GetInt("Got Diamond" + multip) != 1)
 			{
 				PlayerPrefs.SetInt("Got Diamond" + multip, 1);
@@ -523,6 +523,7 @@ public class GameController : MonoBehaviour
 
 
 	public void AnalyticsButtonClicked(string actionName) {
+		googleAnalytics.LogEvent("Button", actionName, string.Empty, 0);
 	}
 
 

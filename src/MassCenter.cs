@@ -4,7 +4,7 @@ public class MassCenter : MonoBehaviour
 {
 	void Start () 
 	{
-		// Local z, not y, becomes the centre of mass's y on the parent's Rigidbody2D.
-		transform.parent.rigidbody2D.centerOfMass = new Vector2(transform.localPosition.x, transform.localPosition.z);
+		// The marker's local x and y become the centre of mass on the parent's Rigidbody2D.
+		transform.parent.rigidbody2D.centerOfMass = new Vector2(transform.localPosition.x, transform.localPosition.y);
 	}
 }

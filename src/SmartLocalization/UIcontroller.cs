@@ -477,6 +477,10 @@ namespace SmartLocalization
 			recordPanel.SetActive(false);
 		}
 
+		void DisableLoadingIndicator() {
+			loadingIndicator.SetActive(false);
+		}
+
 		/// <summary>
 		/// recordSwitch starts true from Init, so the first tick shows the blink colour.
 		/// </summary>
