@@ -208,7 +208,7 @@ public static class Scenes {
 		ui.scoreDistance2 = Label("ScoreDistance2", New("RunMarker", ui.line.transform).transform);
 		ui.bestDistance = Label("BestDistance", New("BestMarker", ui.line.transform).transform);
 		ui.scoreInfo = New("ScoreInfo", score.transform);
-		ui.recordPanel = New("RecordPanel", score.transform);
+		ui.recordPanel = New("RecordPanel", score.transform, active: false);
 		ui.scoreDistance3 = Label("ScoreDistance3", ui.recordPanel.transform);
 		foreach(string role in new[] { "Score", "Best", "Next" }) {
 			Medal medal = New(role + "Medal", score.transform).AddComponent<Medal>();

@@ -122,8 +122,13 @@ public class JobTests {
 	public void CheckpointAddsTimeAndBringsPreTimeOutBackToDrive() {
 		Menu();
 		Run("press Jump");
-		Until(() => Printed.Contains("CheckpointSound"), "Horizontal");
-		Assert.True(GameController.TimeLeft > 14 - 5 + 10 - 1);
+		float before = 0;
+		Until(() => {
+			bool touched = Printed.Contains("CheckpointSound");
+			before = touched ? before : GameController.TimeLeft;
+			return touched;
+		}, "Horizontal");
+		Assert.Equal(before - 1f / 60 + 10, GameController.TimeLeft, 3);
 		Assert.Equal("+10", Text("PointsText"));
 		Transform car = Find("Car").transform;
 		Until(() => Find("Checkpoint(Clone)") && Find("Checkpoint(Clone)").transform.position.x - car.position.x < 4, "Horizontal");

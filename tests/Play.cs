@@ -80,10 +80,11 @@ static class Play {
 		typeof(GameController).GetProperty(property).SetValue(null, value);
 	}
 
-	// The run of the given distance ends with the given record stored: time out, then the score screen.
+	// A run of the given distance, with the given record stored before: time out, then the score screen.
 	public static void Score(float distance, int record) {
 		Menu();
 		PlayerPrefs.SetInt("Record Distance", record);
+		Run("press Jump");
 		Set("DistanceTraveled", distance);
 		Game.BroadcastMessage("StateChange", GameController.GameState.TimeOut);
 		Run("wait 2.1");
