@@ -20,7 +20,7 @@ public static class Scenes {
 	}
 
 	static GameObject New(string name, Transform parent, float x = 0, float y = 0, bool active = true) {
-		GameObject g = new GameObject(name, typeof(RectTransform));
+		GameObject g = new GameObject(name);
 		g.transform.parent = parent;
 		g.transform.localPosition = new Vector3(x, y);
 		g.SetActive(active);
@@ -54,7 +54,8 @@ public static class Scenes {
 		BoxCollider2D trigger = checkpoint.AddComponent<BoxCollider2D>();
 		trigger.isTrigger = true;
 		trigger.size = new Vector2(1, 100);
-		GameObject points = New("Points", prefabs.transform);
+		GameObject points = new GameObject("Points", typeof(RectTransform));
+		points.transform.parent = prefabs.transform;
 		Label("PointsText", points.transform);
 
 		GameObject controller = New("GameController", null);

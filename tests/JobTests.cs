@@ -31,7 +31,7 @@ public class JobTests {
 			CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
 			Load(0);
 			Run("press Mouse0", "wait 0.1");
-			Assert.Equal("Tap Play or press Space", Text("PlayLabel"));
+			Assert.Equal("Play", Text("PlayLabel"));
 			CultureInfo.CurrentUICulture = new CultureInfo("fi-FI");
 			Load(0);
 			Run("press Mouse0", "wait 0.1");
