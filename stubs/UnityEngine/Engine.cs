@@ -35,10 +35,7 @@ namespace UnityEngine {
 
 		// Clears the scene, builds scene index with its builder, then wakes every active object.
 		public static void LoadScene(int index) {
-			foreach(GameObject g in objects) {
-				g.destroyed = true;
-				g.components.ForEach(c => c.destroyed = true);
-			}
+			objects.Where(g => g.transform.parent == null).ToList().ForEach(Remove);
 			objects.Clear();
 			invokes.Clear();
 			inside.Clear();
