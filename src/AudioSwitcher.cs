@@ -2,17 +2,19 @@ using UnityEngine;
 
 public class AudioSwitcher : MonoBehaviour {
 
-	float initVolume;
+	static float initVolume;
 
 	bool audioOn = true;
 
 	/// <summary>
-	/// A missing "Audio" key counts as on. initVolume is taken first so that turning audio back on
-	/// restores it.
+	/// A missing "Audio" key counts as on. initVolume is taken first, unless a previous scene muted the
+	/// listener, so that turning audio back on restores it.
 	/// </summary>
 	void Start() {
 		Synelio.Log("AudioSwitcher start. HasKey: " + PlayerPrefs.HasKey("Audio"));
-		initVolume = AudioListener.volume;
+		if(AudioListener.volume > 0f) {
+			initVolume = AudioListener.volume;
+		}
 		if(PlayerPrefs.HasKey("Audio") && PlayerPrefs.GetInt("Audio") == 0) {
 			SetAudio(false);
 		}

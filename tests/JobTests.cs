@@ -256,6 +256,11 @@ public class JobTests {
 		Run("press AudioButton");
 		Assert.Equal(1, AudioListener.volume);
 		Assert.Equal("on", Sprite("AudioButton"));
+		// Reloaded in the same run, the scene starts muted and still turns the sound back on.
+		Run("press AudioButton");
+		Load(1);
+		Run("wait 0.1", "press AudioButton");
+		Assert.Equal(1, AudioListener.volume);
 	}
 
 	[Fact]
