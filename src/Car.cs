@@ -8,12 +8,12 @@ public class Car : MonoBehaviour {
     
     private Transform transform;
     private Rigidbody2D rigidbody2D;
-    private AudioSource audioso;
+    private AudioSource audioSource;
     public WheelJoint2D motorJoint;
 
     private Tire tireComponent;
 
-    private Rigidbody2D[] allComponents;
+    private Rigidbody2D[] allRigidbodies;
 
     private float pitchLevel = 0.5f;
 
@@ -35,8 +35,8 @@ public class Car : MonoBehaviour {
     {
         transform = GetComponent<Transform>();
         rigidbody2D = GetComponent<Rigidbody2D>();
-        allComponents = transform.gameObject.GetComponentsInChildren<Rigidbody2D>();
-        audioso = GetComponent<AudioSource>();
+        allRigidbodies = transform.gameObject.GetComponentsInChildren<Rigidbody2D>();
+        audioSource = GetComponent<AudioSource>();
         tireComponent = GetComponent<Tire>();
     }
 
@@ -50,7 +50,7 @@ public class Car : MonoBehaviour {
         float sqrVelo = rigidbody2D.velocity.sqrMagnitude;    // assign speed by velocity
         // Pitch never drops below 0.5. For example, sqrVelo 14 with pedal 1 gives (2 + 3) * 0.5 =
         // 2.5.
-        audioso.pitch = Mathf.Max(1, sqrVelo / 7 + 3 * Pedal.value) * pitchLevel;
+        audioSource.pitch = Mathf.Max(1, sqrVelo / 7 + 3 * Pedal.value) * pitchLevel;
 
         if (rigidbody2D.velocity.x < 0)
         {
@@ -122,9 +122,9 @@ public class Car : MonoBehaviour {
         // The car is raised 0.3 units before it is set upright.
         transform.rotation = Quaternion.identity;
 
-        // The car's own body is in allComponents too, so it is zeroed here before getting its
+        // The car's own body is in allRigidbodies too, so it is zeroed here before getting its
         // forward push.
-        foreach (Rigidbody2D c in allComponents)
+        foreach (Rigidbody2D c in allRigidbodies)
         {
             c.velocity = Vector3.zero;
             c.angularVelocity = 0;
