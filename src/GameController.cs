@@ -454,18 +454,18 @@ public class GameController : MonoBehaviour
 				// Speed from one physics step: feet moved × (60/dt) × 60 / 1000. Example: dt 0.02
 				// and 0.1 units (0.8 ft) give 144. Reversing is clamped to 0.
 				float mins = 60/Time.deltaTime;
-				float speedCalc1 = (playerCar.transform.position.x * carSizeCompensation) - previousCarPosX;
+				float feetMoved = (playerCar.transform.position.x * carSizeCompensation) - previousCarPosX;
 				previousCarPosX = (playerCar.transform.position.x * carSizeCompensation);
 			
-				float speedCalc2 = speedCalc1*mins*60;
-				speedCalc2 /= 1000;
+				float speed = feetMoved*mins*60;
+				speed /= 1000;
 			
-				speedCalc2 = Mathf.Max(0, speedCalc2);
-				if (speedCalc2 > Highspeed)
+				speed = Mathf.Max(0, speed);
+				if (speed > Highspeed)
 				{
-					Highspeed = (int)speedCalc2;
+					Highspeed = (int)speed;
 				}
-				if(!flatoutGiven && speedCalc2 >= flatoutLimit){
+				if(!flatoutGiven && speed >= flatoutLimit){
 					flatoutGiven = true;
 					Application.ExternalCall("kongregate.stats.submit", "Flat Out", 1);
 				}
@@ -600,11 +600,10 @@ public class GameController : MonoBehaviour
 	{
 		// The checkpoint goes at the newest block's x. It is raised 0.65 after flat or pit blocks
 		// and kept at block height after a slope.
-		float gcY = lastPosY;
 		if (checkpointTimer >= checkpointInterval)
 		{
 			checkpointTimer = 0;
-			float calcCheckpointY = gcY;
+			float calcCheckpointY = lastPosY;
 			if (halfUp || halfDown)
 			{
 				// Keep same height
@@ -627,7 +626,7 @@ public class GameController : MonoBehaviour
 	private void GenerateBlock()
 	{
 		int carPosition = 0;
-		float gcY = lastPosY;
+		float blockY = lastPosY;
 
 		// Without a car, carPosition stays 0 and no block is added once lastBlockPosition is 0 or
 		// more.
@@ -649,11 +648,11 @@ public class GameController : MonoBehaviour
 				debugCountDown++;
 				if (halfDown)
 				{
-					gcY -= 0.5f;
+					blockY -= 0.5f;
 				}
 				else if (!halfUp)
 				{
-					gcY += 0.5f;
+					blockY += 0.5f;
 				}
 				halfDown = true;
 				halfUp = false;
@@ -665,11 +664,11 @@ public class GameController : MonoBehaviour
 				debugCountUp++;
 				if (halfUp)
 				{
-					gcY += 0.5f;
+					blockY += 0.5f;
 				}
 				else if (!halfDown)
 				{
-					gcY += 1f;
+					blockY += 1f;
 				}
 				halfUp = true;
 				halfDown = false;
@@ -683,25 +682,24 @@ public class GameController : MonoBehaviour
 				// set height for forwards
 				if (halfUp)
 				{
-					gcY -= 0.5f;
+					blockY -= 0.5f;
 					halfUp = false;
 				}
 				if (halfDown)
 				{
-					gcY -= 1f;
+					blockY -= 1f;
 					halfDown = false;
 				}
 				
 				// Half of forward blocks are pits, one in six overall.
-				int randdd = Random.Range(0,2);
-				if (randdd == 0)
+				if (Random.Range(0,2) == 0)
 				{
 					selectedBlock = blockPit;
 				}
 				checkpointTimer += forwardHandicap;
 			}
 			
-			lastPosY = gcY;
+			lastPosY = blockY;
 
 			GameObject createdBlock = null;
 			
@@ -751,13 +749,13 @@ public class GameController : MonoBehaviour
 			}
 			
 			createdBlock.gameObject.SetActive(true);
-			createdBlock.transform.position = new Vector3(lastBlockPosition, gcY, 0);
+			createdBlock.transform.position = new Vector3(lastBlockPosition, blockY, 0);
 			
 			// The dirt pool advances on every block whatever its kind. Each dirt piece is parented
 			// to its block so it moves with it.
 			GameObject newDirt = blockDirts[blockDirtIndex];			
 			newDirt.gameObject.SetActive(true);
-			newDirt.transform.position = new Vector3(lastBlockPosition, gcY - 0.5f, 0);
+			newDirt.transform.position = new Vector3(lastBlockPosition, blockY - 0.5f, 0);
 			newDirt.transform.parent = createdBlock.transform;
 			
 			
