@@ -270,22 +270,22 @@ namespace SmartLocalization
 			bool activate = true;
 
 			Sprite medalSprite = null;
-			if(medalValue >= 4000) {
+			if(medalValue >= GameController.diamondLimit) {
 				medalSprite = diamond;
 				// Counts whole thousands from 4000 up: 4000 to 4999 gives 1, with no text, and
 				// 6500 gives "x3".
-				int multiplierValue = (int) ((medalValue - 4000 + 1000) / 1000);
+				int multiplierValue = (int) ((medalValue - GameController.diamondLimit + GameController.diamondLimitAddition) / 1000);
 				if(multiplierValue > 1) {
 					medalText = "x" + multiplierValue;
 				}
 			}
-			else if(medalValue >= 3000) {
+			else if(medalValue >= GameController.goldLimit) {
 				medalSprite = gold;
 			}
-			else if(medalValue >= 2000) {
+			else if(medalValue >= GameController.silverLimit) {
 				medalSprite = silver;
 			}
-			else if(medalValue >= 1000) {
+			else if(medalValue >= GameController.bronzeLimit) {
 				medalSprite = bronze;
 			}
 			else {
@@ -454,19 +454,18 @@ namespace SmartLocalization
 			//show points
 			GameObject point = Instantiate(pointsPrefab) as GameObject;
 			point.transform.SetParent(hud);
-			Vector3 viewPortPosition = Camera.main.WorldToScreenPoint(pos);
+			Vector3 screenPosition = Camera.main.WorldToScreenPoint(pos);
 
 			// Scales screen pixels to canvas units. With a 1280 reference on a 1920-wide screen, x
 			// = 960 becomes 640.
-			viewPortPosition *= canvasScaler.referenceResolution.x / Screen.width;
+			screenPosition *= canvasScaler.referenceResolution.x / Screen.width;
 
-			point.GetComponent<RectTransform>().anchoredPosition = viewPortPosition;
+			point.GetComponent<RectTransform>().anchoredPosition = screenPosition;
 			point.GetComponent<RectTransform>().sizeDelta = Vector2.zero;
 			point.GetComponent<RectTransform>().localScale = Vector2.one;
 			if(positive) {
-				// The "+10" label reuses loadingIndicatorTimeout, so changing that timeout also
-				// changes the label.
-				point.GetComponentInChildren<Text>().text = "+" + loadingIndicatorTimeout;
+				// The label shows the time a checkpoint adds.
+				point.GetComponentInChildren<Text>().text = "+" + GameController.cpTimeAddition;
 				point.GetComponentInChildren<Text>().color = pointsPlusColor;
 			}
 		}
