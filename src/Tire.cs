@@ -49,7 +49,6 @@ public class Tire : MonoBehaviour {
 	}
 
 	private float DoNewMotorspeed(float acceleration) {
-		float newMotorSpeed = Mathf.Lerp(0f, maxMotorSpeed, acceleration);
-		return newMotorSpeed;
+		return Mathf.Lerp(0f, maxMotorSpeed, acceleration);
 	}
 }

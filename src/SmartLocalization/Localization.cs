@@ -8,7 +8,7 @@ namespace SmartLocalization
 	{
 		void Start()
 		{
-			global::Synelio.Log ("Localization.cs start");
+			Synelio.Log ("Localization.cs start");
 			// The Text's authored content is the lookup key and is replaced by its localized
 			// value.
 			GetComponent<Text>().text = LanguageManager.Instance.GetTextValue(GetComponent<Text>().text); 	
