@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The rules that the jobs rest on.
+// The rules that the gameplay rests on.
 public class RuleTests {
 
 	// Height change of a block by the kind before it: up, down or forward (flat or pit).

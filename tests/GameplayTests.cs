@@ -10,8 +10,8 @@ using Xunit;
 using static Play;
 using State = GameController.GameState;
 
-// One test a job of the design, played through the example's scenes and commands.
-public class JobTests {
+// One test a feature of the game, played through the example's scenes and commands.
+public class GameplayTests {
 
 	[Fact]
 	public void SplashLoadsTheGameAfterThreeSecondsOrOnAMouseRelease() {
