@@ -6,6 +6,6 @@ using UnityEngine;
 public class VersionText : MonoBehaviour {
 	void Start () {
 		TrackedBundleVersionInfo bundleVersion = new TrackedBundleVersion().current;
-		GetComponent<UnityEngine.UI.Text>().text = string.Empty + bundleVersion.version;
+		GetComponent<UnityEngine.UI.Text>().text = bundleVersion.version;
 	}
 }
